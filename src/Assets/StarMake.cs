@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class StarMake : MonoBehaviour
+{
+    public Text StarsCount;
+    public GameObject G;
+    int i;
+
+    void Update()
+    {
+        StarsCount.text = "= " + PlayerPrefs.GetInt("Stars",0);
+
+        if (i < PlayerPrefs.GetInt("Stars",0))
+        {
+            Instantiate(G,transform.position + Vector3.up,transform.rotation);
+            i++;
+        }
+    }
+}
