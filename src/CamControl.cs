@@ -153,7 +153,7 @@ public class CamControl : MonoBehaviour
         
         FOV = PlayerPrefs.GetInt("FOV", 0) + 80;
         
-        Camera.main.fieldOfView = FOV;
+        if (!doWantedHRot && !doWantedVRot) Camera.main.fieldOfView = FOV;
         
         AutoMode = PlayerPrefs.GetInt("AutoCam",0)+1;
         FollowSpeed = PlayerPrefs.GetInt("Cinema",0);
