@@ -7,11 +7,11 @@ using Object = UnityEngine.Object;
 
 public static class Program
 {
-    static Move Ball => Object.FindObjectOfType<Move>();
-    static Rigidbody Body => Ball.GetComponent<Rigidbody>();
-    static GameObject Named(string name) => GameObject.Find(name);
+    public static Move Ball => Object.FindObjectOfType<Move>();
+    public static Rigidbody Body => Ball.GetComponent<Rigidbody>();
+    public static GameObject Named(string name) => GameObject.Find(name);
 
-    static void Play(int frames)
+    public static void Play(int frames)
     {
         for (int i = 0; i < frames; i++)
         {
@@ -19,7 +19,7 @@ public static class Program
         }
     }
 
-    static void Press(string button, int frames = 1)
+    public static void Press(string button, int frames = 1)
     {
         Input.Set(button, 1);
         Play(frames);
