@@ -359,11 +359,11 @@ public class JobTests
         Assert.True(bones[4].localPosition.y > 0.2f);
         Input.Set("Sneak", 0);
         Ball.transform.position = new Vector3(-11.2f, 3, 10);
-        Body.velocity = new Vector3(0, -15, 0);
+        Body.velocity = new Vector3(0, -30, 0);
         Play(20);
         Assert.True(bones[2].localPosition.x < -0.8f);
         Assert.Equal((1.2f, 0.9f), (bones[0].localScale.y, bones[2].localScale.y));
-        Assert.Equal(0.27875f, Ball.GetComponentInChildren<SkinnedMeshRenderer>().materials[0].GetTextureOffset("_BaseColorMap").y, 4);
+        Assert.Equal(0.2975f, Ball.GetComponentInChildren<SkinnedMeshRenderer>().materials[0].GetTextureOffset("_BaseColorMap").y, 4);
     }
 
     [Fact]

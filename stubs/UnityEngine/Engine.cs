@@ -95,9 +95,12 @@ public static class Engine
 
     internal static void Send(GameObject target, string method, object argument)
     {
-        foreach (var b in target.Components.OfType<MonoBehaviour>().Where(b => target.activeInHierarchy).ToList())
+        foreach (var b in target.Components.OfType<MonoBehaviour>().ToList())
         {
-            Call(b, method, argument);
+            if (target.activeInHierarchy)
+            {
+                Call(b, method, argument);
+            }
         }
     }
 
