@@ -77,7 +77,7 @@ public static class Engine
             Objects.Remove(o);
             o.transform.parent?.Children.Remove(o.transform);
         }
-        Physics.Clear(o => o.Destroyed);
+        Physics.Clear();
         Invokes.RemoveAll(i => i.Target.gameObject.Destroyed);
     }
 

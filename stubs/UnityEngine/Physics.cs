@@ -70,7 +70,7 @@ public static class Physics
 
     public static void Leave(GameObject a, GameObject b) => Contacts.Find(c => c.A == a && c.B == b).Ended = true;
 
-    internal static void Clear(Func<GameObject, bool> gone) => Contacts.RemoveAll(c => gone(c.A) || gone(c.B));
+    internal static void Clear() => Contacts.RemoveAll(c => c.A.Destroyed || c.B.Destroyed);
 
     internal static void Step()
     {
