@@ -17,7 +17,7 @@ public class Move : MonoBehaviour
     public float JumpHeight;
     public Vector3 JumpForce;
 
-    private float T;
+    private float JumpBufferTime;
     private float MoveCooldown;
     private float MoveCooldown2;
     private float SneakTime;
@@ -118,7 +118,7 @@ public class Move : MonoBehaviour
         }
         
         
-        float I = Mathf.Clamp01(new Vector2(Input.GetAxisRaw("Horizontal"), Input.GetAxisRaw("Vertical")).magnitude);
+        float InputAmount = Mathf.Clamp01(new Vector2(Input.GetAxisRaw("Horizontal"), Input.GetAxisRaw("Vertical")).magnitude);
         float SpeedToUse = (Speed * Convert.ToInt32(!Input.GetButton("Run")) * Convert.ToInt32(!Input.GetButton("Sneak"))) + (RunSpeed * Convert.ToInt32(Input.GetButton("Run")) * Convert.ToInt32(!Input.GetButton("Sneak"))) + (SneakSpeed * Convert.ToInt32(Input.GetButton("Sneak")));
         if ((isUp && !JumpBuffered) || transform.parent != null)
         {
@@ -126,7 +126,7 @@ public class Move : MonoBehaviour
             {
                 if (transform.parent == null || !OnWall)
                 {
-                    RB.velocity = transform.up * I * SpeedToUse + new Vector3(SpeedAdder.x / 1.5f, RB.velocity.y, SpeedAdder.z / 1.5f) + -Direction * Convert.ToInt32(transform.parent != null);
+                    RB.velocity = transform.up * InputAmount * SpeedToUse + new Vector3(SpeedAdder.x / 1.5f, RB.velocity.y, SpeedAdder.z / 1.5f) + -Direction * Convert.ToInt32(transform.parent != null);
                 }
                 else if (OnWall)
                 {
@@ -157,12 +157,12 @@ public class Move : MonoBehaviour
             {
                 if (MoveCooldown2 <= 0)
                 {
-                    RB.AddForce(transform.up * I * SpeedToUse * 90 * Time.deltaTime);
+                    RB.AddForce(transform.up * InputAmount * SpeedToUse * 90 * Time.deltaTime);
                 }
             }
             else if (new Vector2(RB.velocity.x, RB.velocity.z).magnitude < RunSpeed*2)
             {
-                RB.AddForce(transform.up * I * SpeedToUse * 30 * Time.deltaTime);
+                RB.AddForce(transform.up * InputAmount * SpeedToUse * 30 * Time.deltaTime);
             }
         }
 
@@ -186,7 +186,7 @@ public class Move : MonoBehaviour
             }
             else if (JumpBuffered == false)
             {
-                T = 0.25f;
+                JumpBufferTime = 0.25f;
                 JumpBuffered = true;
             }
             
@@ -200,9 +200,9 @@ public class Move : MonoBehaviour
             }
         }
 
-        if (T >= 0)
+        if (JumpBufferTime >= 0)
         {
-            T -= Time.deltaTime;
+            JumpBufferTime -= Time.deltaTime;
         }
         else
         {
