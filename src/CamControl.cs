@@ -17,8 +17,6 @@ public class CamControl : MonoBehaviour
     public float FollowSpeed = 0;
     public float FOV;
     public LayerMask LM;
-    
-    private float Ac;
 
     Vector3 Pre;
 
@@ -27,7 +25,7 @@ public class CamControl : MonoBehaviour
         UpDown = 15;
     }
     
-    private float Ler;
+    private float PullIn;
 
     float TimePressed;
 
@@ -102,36 +100,36 @@ public class CamControl : MonoBehaviour
 
         if (Physics.BoxCast(ObjToFollow.position, Vector3.one*0.5f, -transform.forward, out var CamHit, Quaternion.Euler(Vector3.zero), Back+0.5f, LM))
         {
-            if (Physics.Raycast(ObjToFollow.position, -transform.forward, out var Cams, Back+0.5f, LM))
+            if (Physics.Raycast(ObjToFollow.position, -transform.forward, out var RayHit, Back+0.5f, LM))
             {
-                if (Ler < Back - Cams.distance+0.5f)
+                if (PullIn < Back - RayHit.distance+0.5f)
                 {
-                    Ler = Back - Cams.distance + 0.5f;
+                    PullIn = Back - RayHit.distance + 0.5f;
                 }
                 else
                 {
-                    Ler = Mathf.Lerp(Ler, Back-CamHit.distance+0.5f, 3*Time.deltaTime);
+                    PullIn = Mathf.Lerp(PullIn, Back-CamHit.distance+0.5f, 3*Time.deltaTime);
                 }
             }
             else
             {
-                Ler = Mathf.Lerp(Ler, Back-CamHit.distance+0.5f, 3*Time.deltaTime);
+                PullIn = Mathf.Lerp(PullIn, Back-CamHit.distance+0.5f, 3*Time.deltaTime);
             }
             
-            transform.Translate(0,0,Ler);
+            transform.Translate(0,0,PullIn);
         }
         else
         {
             if (Physics.Raycast(ObjToFollow.position + (Vector3.up * (Up)), -transform.forward, out var Hit, Back+0.5f, LM))
             {
-                Ler = Back - Hit.distance + 0.5f;
+                PullIn = Back - Hit.distance + 0.5f;
             }
             else
             {
-                Ler = Mathf.Lerp(Ler, 0, 3*Time.deltaTime);
+                PullIn = Mathf.Lerp(PullIn, 0, 3*Time.deltaTime);
             }
             
-            transform.Translate(0,0,Ler);            
+            transform.Translate(0,0,PullIn);            
         }
 
         transform.Rotate(-10, 0, 0);
