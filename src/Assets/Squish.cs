@@ -4,7 +4,7 @@ public class Squish : MonoBehaviour
 {
     public float ChangeSpeed;
     public Transform[] Bones;
-    bool OnG;
+    bool OnGround;
     public LayerMask LM;
 
     void Update()
@@ -20,9 +20,9 @@ public class Squish : MonoBehaviour
         }
         if(H.distance < 1.1f && H.collider != null)
         {
-            if(!OnG)
+            if(!OnGround)
             {
-                OnG = true;
+                OnGround = true;
                 Bones[1].transform.localPosition = new Vector3(0,0,-1);
                 Bones[2].transform.localPosition = new Vector3(1.2857143f,0,0);
                 Bones[3].transform.localPosition = new Vector3(-1.2857143f,0,0);
@@ -32,7 +32,7 @@ public class Squish : MonoBehaviour
         }
         else
         {
-            OnG = false;
+            OnGround = false;
         }
 
         if(Physics.SphereCast(transform.position,0.5f,transform.forward,out H,1.75f,LM))
@@ -80,7 +80,7 @@ public class Squish : MonoBehaviour
             Bones[5].transform.localPosition = Vector3.Lerp(Bones[5].transform.localPosition,Vector3.zero,ChangeSpeed * Time.deltaTime);
         }
         Vector3 V = GetComponent<Rigidbody>().velocity;
-        if(!OnG)
+        if(!OnGround)
         {
             Bones[0].transform.localScale = new Vector3(1,Mathf.Clamp((Mathf.Abs(V.y / 75f)) + 1f,1,1.2f),1);
             Bones[1].transform.localScale = new Vector3(1,Mathf.Clamp((Mathf.Abs(V.y / 75f)) + 1f,1,1.2f),1);
@@ -91,12 +91,12 @@ public class Squish : MonoBehaviour
         }
         else
         {
-            Bones[0].transform.localScale = new Vector3(1,1,1);
-            Bones[1].transform.localScale = new Vector3(1,1,1);
-            Bones[2].transform.localScale = new Vector3(1,1,1);
-            Bones[3].transform.localScale = new Vector3(1,1,1);
-            Bones[4].transform.localScale = new Vector3(1,1,1);
-            Bones[5].transform.localScale = new Vector3(1,1,1);
+            Bones[0].transform.localScale = Vector3.one;
+            Bones[1].transform.localScale = Vector3.one;
+            Bones[2].transform.localScale = Vector3.one;
+            Bones[3].transform.localScale = Vector3.one;
+            Bones[4].transform.localScale = Vector3.one;
+            Bones[5].transform.localScale = Vector3.one;
             if(Input.GetButton("Sneak") == true)
             {
                 Bones[1].transform.localPosition = new Vector3(0,0,Mathf.Lerp(Bones[1].transform.localPosition.z,-((1.75f - 0.5f) / 1.75f),ChangeSpeed * 2 * Time.deltaTime));

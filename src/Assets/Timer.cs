@@ -13,7 +13,7 @@ public class Timer : MonoBehaviour
         }
         else
         {
-            Verify.localScale = new Vector3(1,1,1);
+            Verify.localScale = Vector3.one;
         }
     }
 }
