@@ -24,7 +24,7 @@ public class ButtonPress : MonoBehaviour
 
     }
 
-    private void Re()
+    private void Raise()
     {
         transform.localPosition = Vector3.zero;
     }
@@ -39,7 +39,7 @@ public class ButtonPress : MonoBehaviour
                 if (SettingToSet != "")
                     if (Mathf.Abs(PlayerPrefs.GetInt(SettingToSet, 0) + SetTo) <= Range)
                         PlayerPrefs.SetInt(SettingToSet, PlayerPrefs.GetInt(SettingToSet, 0) + SetTo);
-                Invoke("Re", 0.5f);
+                Invoke("Raise", 0.5f);
             }
             else
             {

@@ -13,9 +13,9 @@ public class SwitchTrigger : MonoBehaviour
     {
         if(C.gameObject.layer == LayerMask.NameToLayer("Player"))
         {
-            foreach(GameObject i in Ena)
+            foreach(GameObject Obj in Ena)
             {
-                i.SetActive(true);
+                Obj.SetActive(true);
             }
             if(Scene != "")
             {
@@ -32,9 +32,9 @@ public class SwitchTrigger : MonoBehaviour
                     SceneManager.LoadScene(Scene);
                 }
             }
-            foreach(GameObject i in Dis)
+            foreach(GameObject Obj in Dis)
             {
-                i.SetActive(false);
+                Obj.SetActive(false);
             }
         }
     }
