@@ -98,7 +98,7 @@ public class CamControl : MonoBehaviour
         
         transform.RotateAround(ObjToFollow.position,transform.right, UpDown);
 
-        if (Physics.BoxCast(ObjToFollow.position, Vector3.one*0.5f, -transform.forward, out var CamHit, Quaternion.Euler(Vector3.zero), Back+0.5f, LM))
+        if (Physics.BoxCast(ObjToFollow.position, Vector3.one*0.5f, -transform.forward, out var CamHit, Quaternion.identity, Back+0.5f, LM))
         {
             if (Physics.Raycast(ObjToFollow.position, -transform.forward, out var RayHit, Back+0.5f, LM))
             {

@@ -45,7 +45,7 @@ public class Move : MonoBehaviour
         RB = GetComponent<Rigidbody>();
     }
 
-    // Update is called once per frame
+    // LateUpdate is called once per frame
     void LateUpdate()
     {
         if (Input.GetKeyDown(KeyCode.T))
